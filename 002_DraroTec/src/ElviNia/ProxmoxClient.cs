@@ -24,6 +24,12 @@ public class ProxmoxClient : IDisposable
             return csrfToken;
         }
     }
+    /// <summary>Host-Name der Basis-URL.</summary>
+    public string Host => baseUri.Host;
+    /// <summary>Die Basis-URL, z. B. https://pve1.example:8006/</summary>
+    public string BaseUrl => baseUri.ToString();
+    /// <summary>Das PVE-Ticket nach dem Login, im API-Token-Modus <c>null</c>.</summary>
+    public string Session => ticket;
     private readonly Uri baseUri;
     private readonly ProxmoxAuth auth;
     private readonly HttpClient http;
@@ -101,7 +107,7 @@ public class ProxmoxClient : IDisposable
             return;
         }
         Dictionary<string, string> form = new Dictionary<string, string>();
-        form["username"] = auth.Username;
+        form["username"] = auth.Userid;
         form["password"] = auth.Password ?? string.Empty;
         using FormUrlEncodedContent content = new FormUrlEncodedContent(form);
         using HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, BuildUri("access/ticket"));
@@ -275,7 +281,7 @@ public class ProxmoxClient : IDisposable
             {
                 return null;
             }
-            return auth.GetAuthorizationHeader();
+            return auth.ApiTokenHeader;
         }
     }
     /// <summary>Erzeugt ein VNC-Ticket via POST /nodes/{node}/{type}/{vmid}/vncproxy.</summary>
@@ -368,7 +374,7 @@ public class ProxmoxClient : IDisposable
     {
         if (auth.Mode == ProxmoxAuthMode.ApiToken)
         {
-            m.Headers.TryAddWithoutValidation("Authorization", auth.GetAuthorizationHeader());
+            m.Headers.TryAddWithoutValidation("Authorization", auth.ApiTokenHeader);
             return;
         }
         if (string.IsNullOrWhiteSpace(ticket))
