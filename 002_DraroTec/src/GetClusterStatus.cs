@@ -9,7 +9,7 @@ internal class GetClusterStatus : ProxmoxCommandBase
 
     public override void HandleRequest(DraroTecRequest request, ResponseBuilder builder)
     {
-        base.HandleRequest(request, builder);
+        this.PrepareRequest(request, builder);
 
         builder.AddColumn("Name", "Name", typeof(string), true, false, false);
         builder.AddColumn("Id", "Id", typeof(string), true, false, false);
@@ -24,7 +24,7 @@ internal class GetClusterStatus : ProxmoxCommandBase
         int rowCount = 0;
         try
         {
-            proxmox = ElviNiaHelper.CreateJsonDataClient(_endpointServer, _module, request, _settings);
+            proxmox = DraroTec.ManagementEndpoint.Module.Proxmox.ProxmoxConnectionManager.ConnectAndLogin(Scheme, Port, request, DisableServerCertificateValidation);
             var nodes = proxmox.GetClusterStatusAsync().GetAwaiter().GetResult();
 
             // A null result returns before SetRowCount runs, but the finally block still disposes
@@ -39,7 +39,7 @@ internal class GetClusterStatus : ProxmoxCommandBase
 
                 // Values must follow the column order above. Online and Local are true only for
                 // exactly 1, and null strings become empty.
-                builder.AddRowInline(
+                builder.AddRows(
                     node.Name ?? string.Empty,
                     node.Id ?? string.Empty,
                     node.Online is 1,
@@ -53,7 +53,7 @@ internal class GetClusterStatus : ProxmoxCommandBase
         finally
         {
             // proxmox is still null here if client creation threw.
-            ElviNiaHelper.Dispose(proxmox);
+            DraroTec.ManagementEndpoint.Module.Proxmox.ProxmoxConnectionManager.Logout(proxmox);
         }
         builder.SetRowCount(rowCount);
     }

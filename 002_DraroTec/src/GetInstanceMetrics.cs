@@ -33,7 +33,7 @@ internal class GetInstanceMetrics : ProxmoxCommandBase
 
     public override void HandleRequest(DraroTecRequest request, ResponseBuilder builder)
     {
-        base.HandleRequest(request, builder);
+        this.PrepareRequest(request, builder);
         this.ValidateArguments(request.Parameters);
 
         var instances = string.Empty;
@@ -43,11 +43,11 @@ internal class GetInstanceMetrics : ProxmoxCommandBase
         {
             if (string.Equals(argument.Name, ArgumentInstances))
             {
-                instances = argument.GetValue(request.Parameters);
+                instances = argument.GetArgumentValue(request.Parameters);
             }
             else if (string.Equals(argument.Name, ArgumentTimeframe))
             {
-                var value = argument.GetValue(request.Parameters);
+                var value = argument.GetArgumentValue(request.Parameters);
                 if (!string.IsNullOrWhiteSpace(value))
                 {
                     timeframe = value;
@@ -84,7 +84,7 @@ internal class GetInstanceMetrics : ProxmoxCommandBase
         int rowCount = 0;
         try
         {
-            proxmox = ElviNiaHelper.CreateJsonDataClient(_endpointServer, _module, request, _settings);
+            proxmox = DraroTec.ManagementEndpoint.Module.Proxmox.ProxmoxConnectionManager.ConnectAndLogin(Scheme, Port, request, DisableServerCertificateValidation);
 
             // Empty segments are skipped, so "pve1/qemu/100;;pve2/lxc/200;" yields two specs and a
             // trailing semicolon is harmless.
@@ -110,7 +110,7 @@ internal class GetInstanceMetrics : ProxmoxCommandBase
                 {
                     // Only ProxmoxApiException is caught. A failing instance becomes a warning and
                     // the loop moves on, while any other exception ends the request.
-                    instanceRrds = proxmox.GetInstanceRrdDataAsync(node, type, vmid, timeframe).GetAwaiter().GetResult();
+                    instanceRrds = proxmox.GetRrdDataAsync(node, type, vmid, timeframe).GetAwaiter().GetResult();
                 }
                 catch (ProxmoxApiException)
                 {
@@ -125,7 +125,7 @@ internal class GetInstanceMetrics : ProxmoxCommandBase
                 {
                     // Arguments must follow the column order. vmid fills InstanceId, and any
                     // missing metric is written as 0, so a zero can also mean no data.
-                    builder.AddRowInline(
+                    builder.AddRows(
                         vmid,                   // InstanceId
                         node,                   // Node
                         type,                   // InstanceType
@@ -151,7 +151,7 @@ internal class GetInstanceMetrics : ProxmoxCommandBase
         finally
         {
             // proxmox is still null here if client creation threw.
-            ElviNiaHelper.Dispose(proxmox);
+            DraroTec.ManagementEndpoint.Module.Proxmox.ProxmoxConnectionManager.Logout(proxmox);
         }
         builder.SetRowCount(rowCount);
     }

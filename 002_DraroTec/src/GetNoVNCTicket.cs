@@ -16,7 +16,7 @@ internal class GetNoVNCTicket : ProxmoxCommandBase
 
     public override void HandleRequest(DraroTecRequest request, ResponseBuilder builder)
     {
-        base.HandleRequest(request, builder);
+        this.PrepareRequest(request, builder);
         this.ValidateArguments(request.Parameters);
 
         var instances = string.Empty;
@@ -24,7 +24,7 @@ internal class GetNoVNCTicket : ProxmoxCommandBase
         {
             if (string.Equals(argument.Name, ArgumentInstances))
             {
-                instances = argument.GetValue(request.Parameters);
+                instances = argument.GetArgumentValue(request.Parameters);
             }
         }
 
@@ -41,7 +41,7 @@ internal class GetNoVNCTicket : ProxmoxCommandBase
 
         try
         {
-            proxmox = ElviNiaHelper.CreateJsonDataClient(_endpointServer, _module, request, _settings);
+            proxmox = DraroTec.ManagementEndpoint.Module.Proxmox.ProxmoxConnectionManager.ConnectAndLogin(Scheme, Port, request, DisableServerCertificateValidation);
 
             // Empty segments are skipped, so a trailing or doubled semicolon is harmless.
             foreach (var instanceSpec in instances.Split(';'))
@@ -62,12 +62,12 @@ internal class GetNoVNCTicket : ProxmoxCommandBase
 
                 // Nothing is caught here, so one failing instance ends the whole request instead
                 // of adding a warning.
-                var ticket = proxmox.RefreshVncTicketAsync(node, type, vmid, true).GetAwaiter().GetResult();
+                var ticket = proxmox.CreateVncProxyAsync(node, type, vmid, true).GetAwaiter().GetResult();
 
                 // A null ticket still produces a row with empty Ticket and token, so every
                 // well-formed spec yields one row. Host and BaseUrl come from the shared client
                 // and repeat on each row.
-                builder.AddRowInline(
+                builder.AddRows(
                     node,
                     type,
                     vmid,
@@ -81,7 +81,7 @@ internal class GetNoVNCTicket : ProxmoxCommandBase
         finally
         {
             // proxmox is still null here if client creation threw.
-            ElviNiaHelper.Dispose(proxmox);
+            DraroTec.ManagementEndpoint.Module.Proxmox.ProxmoxConnectionManager.Logout(proxmox);
         }
     }
 }

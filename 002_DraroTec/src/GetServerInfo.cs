@@ -8,7 +8,7 @@ internal class GetServerInfo : ProxmoxCommandBase
 
     public override void HandleRequest(DraroTecRequest request, ResponseBuilder builder)
     {
-        base.HandleRequest(request, builder);
+        this.PrepareRequest(request, builder);
 
         builder.AddColumn("Host", "Host", typeof(string), false, false, true);
         builder.AddColumn("Session", "Session", typeof(string), false, false, true);
@@ -19,11 +19,11 @@ internal class GetServerInfo : ProxmoxCommandBase
 
         try
         {
-            proxmox = ElviNiaHelper.CreateJsonDataClient(_endpointServer, _module, request, _settings);
+            proxmox = DraroTec.ManagementEndpoint.Module.Proxmox.ProxmoxConnectionManager.ConnectAndLogin(Scheme, Port, request, DisableServerCertificateValidation);
 
             // Exactly one row is written. No API method is called, only properties of the created
             // client are read, and nulls become empty strings.
-            builder.AddRowInline(
+            builder.AddRows(
                     proxmox.Host ?? string.Empty,
                     proxmox.Session ?? string.Empty,
                     request.ConfigurationName ?? string.Empty,
@@ -32,7 +32,7 @@ internal class GetServerInfo : ProxmoxCommandBase
         finally
         {
             // proxmox is still null here if client creation threw.
-            ElviNiaHelper.Dispose(proxmox);
+            DraroTec.ManagementEndpoint.Module.Proxmox.ProxmoxConnectionManager.Logout(proxmox);
         }
     }
 }

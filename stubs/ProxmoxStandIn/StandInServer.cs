@@ -61,7 +61,7 @@ public sealed class StandInServer
             case ["nodes", var node, var type, var vmid, .. var rest] when type is "qemu" or "lxc":
                 var guest = Guests().FirstOrDefault(g => (string?)g["node"] == node && (string?)g["type"] == type && g["vmid"]?.ToString() == vmid);
                 if (guest is null) return Error(HttpStatusCode.InternalServerError, $"Configuration file 'nodes/{node}/{type}/{vmid}.conf' does not exist");
-                return Guest(method, guest, rest, user, form);
+                return Guest(request, guest, rest, user, form);
             default:
                 return Error(HttpStatusCode.NotFound, $"Method '{method} /{path}' not implemented");
         }
@@ -160,8 +160,9 @@ public sealed class StandInServer
         return Data(task.DeepClone());
     }
 
-    IResult Guest(string method, JsonObject guest, string[] rest, string user, IFormCollection? form)
+    IResult Guest(HttpRequest request, JsonObject guest, string[] rest, string user, IFormCollection? form)
     {
+        var method = request.Method;
         var config = guest["config"] ??= new JsonObject();
         switch (rest)
         {
@@ -181,7 +182,7 @@ public sealed class StandInServer
             case ["vncproxy"] when method == "POST":
                 return Data(new JsonObject { ["port"] = "5900", ["ticket"] = $"PVEVNC:{Convert.ToHexString(RandomNumberGenerator.GetBytes(16))}", ["user"] = user });
             case ["agent", var command] when (string?)guest["type"] == "qemu":
-                return Agent(guest, command);
+                return Agent(guest, command, method == "POST" ? form?["command"].ToString() : request.Query["pid"].ToString());
             default:
                 return Error(HttpStatusCode.NotImplemented, $"Method '{method} {string.Join('/', rest)}' not implemented");
         }
@@ -212,7 +213,11 @@ public sealed class StandInServer
         return Data(upid);
     }
 
-    IResult Agent(JsonObject guest, string command)
+    /// <summary>
+    /// The guest agent's answers. Of the commands exec may run, it knows only "cat /proc/uptime",
+    /// read from the guest's uptime; exec-status reads back what exec ran.
+    /// </summary>
+    IResult Agent(JsonObject guest, string command, string? argument)
     {
         if (guest["agent"] is not JsonObject agent)
             return Error(HttpStatusCode.InternalServerError, "QEMU guest agent is not running");
@@ -220,7 +225,20 @@ public sealed class StandInServer
         {
             "network-get-interfaces" => Data(new JsonObject { ["result"] = agent["interfaces"]?.DeepClone() ?? new JsonArray() }),
             "get-fsinfo" => Data(new JsonObject { ["result"] = agent["fsinfo"]?.DeepClone() ?? new JsonArray() }),
+            "exec" => Data(new JsonObject { ["pid"] = Exec(agent, argument ?? "") }),
+            "exec-status" when agent["exec"]?[argument ?? ""] is JsonObject status => Data(status.DeepClone()),
+            "exec-status" => Error(HttpStatusCode.InternalServerError, $"Agent error: PID {argument} does not exist"),
             _ => Error(HttpStatusCode.NotImplemented, $"agent command '{command}' not implemented"),
         };
+
+        int Exec(JsonObject agent, string commandLine)
+        {
+            var runs = (agent["exec"] ??= new JsonObject()).AsObject();
+            var pid = 1000 + runs.Count;
+            runs[pid.ToString()] = commandLine == "cat /proc/uptime"
+                ? new JsonObject { ["exited"] = 1, ["exitcode"] = 0, ["out-data"] = $"{guest["uptime"]}.00 0.00\n" }
+                : new JsonObject { ["exited"] = 1, ["exitcode"] = 127, ["err-data"] = $"{commandLine}: not found\n" };
+            return pid;
+        }
     }
 }

@@ -74,11 +74,13 @@ public class ProxmoxClientTests(StandIn standIn) : IClassFixture<StandIn>
     }
 
     [Fact]
-    public async Task GuestDiskUsedSumsKeptFileSystemsAndIsNullWithoutAgent()
+    public async Task GuestAgentReadsAreNullWithoutAgent()
     {
         using var client = standIn.Token();
         Assert.Equal(5_006_000_000L, await client.TryGetGuestDiskUsedAsync("pve1", "100"));
         Assert.Null(await client.TryGetGuestDiskUsedAsync("pve1", "101"));
+        Assert.Equal(12345L, await client.GetVmGuestUptimeAsync("pve1", "100"));
+        Assert.Null(await client.GetVmGuestUptimeAsync("pve1", "101"));
         Assert.Equal("bc:24:11:00:00:01", (await client.GetAgentInterfacesAsync("pve1", "100")).Result[1].HardwareAddress);
     }
 

@@ -218,6 +218,37 @@ public class ProxmoxClient : IDisposable
         }
     }
 
+    /// <summary>
+    /// Laufzeit des Gasts in Sekunden, wie der QEMU-Guest-Agent sie meldet: <c>/proc/uptime</c>
+    /// über <c>POST agent/exec</c> und <c>GET agent/exec-status</c>.
+    /// <c>null</c>, wenn kein Agent erreichbar ist oder keine verwertbaren Daten vorliegen.
+    /// </summary>
+    public async Task<long?> GetVmGuestUptimeAsync(string node, string vmid, CancellationToken ct = default(CancellationToken))
+    {
+        try
+        {
+            string path = $"nodes/{EscapePathSegment(node)}/qemu/{EscapePathSegment(vmid)}/agent/";
+            Dictionary<string, string> form = new Dictionary<string, string>();
+            form["command"] = "cat /proc/uptime";
+            ProxmoxAgentExec exec = await PostAsync<ProxmoxAgentExec>(path + "exec", form, ct).ConfigureAwait(false);
+            if (exec == null)
+            {
+                return null;
+            }
+            ProxmoxAgentExecStatus status = await GetAsync<ProxmoxAgentExecStatus>(path + "exec-status?pid=" + exec.Pid, ct).ConfigureAwait(false);
+            if (status == null || status.Exited != 1 || status.ExitCode != 0 || string.IsNullOrWhiteSpace(status.OutData))
+            {
+                return null;
+            }
+            string seconds = status.OutData.Trim().Split(' ')[0];
+            return double.TryParse(seconds, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double uptime) ? (long)uptime : null;
+        }
+        catch (ProxmoxApiException)
+        {
+            return null;
+        }
+    }
+
     private static bool IsIgnoredFileSystem(string fileSystemType)
     {
         if (string.IsNullOrWhiteSpace(fileSystemType))

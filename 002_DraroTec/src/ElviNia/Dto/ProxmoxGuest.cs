@@ -111,6 +111,21 @@ public class ProxmoxAgentFileSystem
     public long UsedBytes { get; set; }
 }
 
+/// <summary>Antwort von POST agent/exec.</summary>
+public class ProxmoxAgentExec
+{
+    public long Pid { get; set; }
+}
+
+/// <summary>Antwort von GET agent/exec-status.</summary>
+public class ProxmoxAgentExecStatus
+{
+    public int Exited { get; set; }
+    public int ExitCode { get; set; }
+    [JsonPropertyName("out-data")]
+    public string OutData { get; set; }
+}
+
 /// <summary>Antwort von /nodes/{node}/tasks/{upid}/status.</summary>
 public class ProxmoxTaskStatus
 {

@@ -9,7 +9,7 @@ namespace DraroTec.ManagementEndpoint.Module.Proxmox;
 /// Management command that returns one row per requested guest, combining its live status with its
 /// stored configuration.
 /// </summary>
-internal class ModuleProxmoxListInstances : pumqj
+internal class ModuleProxmoxListInstances : ProxmoxCommandBase
 {
 
     private const string InstancesLabel = "Instances";
@@ -19,8 +19,8 @@ pumrk.isilq(10756);
 
     public ModuleProxmoxListInstances()
     {
-        base.m_GetArguments().Add(
-            new RoyalManagementEndpointModuleCommandArgument(pumrk.isilq(10596), pumrk.isilq(12197), true, "", true)
+        base.Arguments.Add(
+            new RalteBexModuleCommandArgument(pumrk.isilq(10596), pumrk.isilq(12197), true, "", true)
         );
     }
 
@@ -30,99 +30,99 @@ pumrk.isilq(10756);
     /// types as these headers.
     /// </summary>
     public override void HandleRequest(
-        RoyalCommon.Server.DraroTec.DraroTecRequest request,
-        RoyalCommon.Server.DraroTec.ResponseBuilder response)
+        CytaTro.Server.DraroTec.DraroTecRequest request,
+        CytaTro.Server.DraroTec.ResponseBuilder response)
 
     {
-        base.m_ValidateAccessRequirements(request, response);
-        base.SetResponseHeaderInIsValid(base.m_GetArgumentProcessor(request));
+        base.PrepareRequest(request, response);
+        base.ValidateArguments(request.Parameters);
 
         string filterCsv = string.Empty;
-        foreach (var arg in base.m_GetArguments())
+        foreach (var arg in base.Arguments)
             if (arg.Name == pumrk.isilq(11645))
-                filterCsv = arg.ToReceived(base.m_GetArgumentProcessor(request));
+                filterCsv = arg.GetArgumentValue(request.Parameters);
 
-        response.SetHeader(
+        response.AddColumn(
             pumrk.isilq(11460),
             pumrk.isilq(11460),
             typeof(string), isList: false, false, false);
-        response.SetHeader(
+        response.AddColumn(
             pumrk.isilq(8268),
             pumrk.isilq(8268),
             typeof(string), isList: true, false, false);
-        response.SetHeader(
+        response.AddColumn(
             pumrk.isilq(8287),
             pumrk.isilq(8287),
             typeof(string), isList: true, false, false);
-        response.SetHeader(
+        response.AddColumn(
             pumrk.isilq(8307),
             pumrk.isilq(8307),
             typeof(string), isList: true, false, false);
-        response.SetHeader(
+        response.AddColumn(
             pumrk.isilq(9567),
             pumrk.isilq(9567),
             typeof(string), isList: true, false, false);
-        response.SetHeader(
+        response.AddColumn(
             pumrk.isilq(9588),
             pumrk.isilq(9588),
             typeof(string), isList: false, false, false);
-        response.SetHeader(
+        response.AddColumn(
             pumrk.isilq(9630),
             pumrk.isilq(9630),
             typeof(long), isList: true, false, false);
-        response.SetHeader(
+        response.AddColumn(
             pumrk.isilq(9666),
             pumrk.isilq(9691),
             typeof(double), isList: true, false, false);
-        response.SetHeader(
+        response.AddColumn(
             pumrk.isilq(9697),
             pumrk.isilq(9320),
             typeof(double), isList: true, false, false);
-        response.SetHeader(
+        response.AddColumn(
             pumrk.isilq(9331),
             pumrk.isilq(9331),
             typeof(string), isList: true, false, false);
-        response.SetHeader(
+        response.AddColumn(
             pumrk.isilq(9350),
             pumrk.isilq(9350),
             typeof(string), isList: true, false, false);
-        response.SetHeader(
+        response.AddColumn(
             pumrk.isilq(9358),
             pumrk.isilq(9373),
             typeof(long), isList: true, false, false);
-        response.SetHeader(
+        response.AddColumn(
             pumrk.isilq(9380),
             pumrk.isilq(9390),
             typeof(long), isList: true, false, false);
-        response.SetHeader(
+        response.AddColumn(
             pumrk.isilq(9401),
             pumrk.isilq(9401),
             typeof(long), isList: true, false, false);
-        response.SetHeader(
+        response.AddColumn(
             pumrk.isilq(9434),
             pumrk.isilq(9451),
             typeof(long), isList: true, false, false);
-        response.SetHeader(
+        response.AddColumn(
             pumrk.isilq(9460),
             pumrk.isilq(9460),
             typeof(string), isList: true, false, false);
-        response.SetHeader(
+        response.AddColumn(
             pumrk.isilq(15107),
             pumrk.isilq(15175),
             typeof(string), isList: true, false, false);
-        response.SetHeader(
+        response.AddColumn(
             pumrk.isilq(15205),
             pumrk.isilq(15205),
             typeof(string), isList: true, false, false);
-        response.SetHeader(
+        response.AddColumn(
             pumrk.isilq(15230),
             pumrk.isilq(15255),
             typeof(bool), isList: true, false, false);
-        response.SetHeader(
+        response.AddColumn(
             pumrk.isilq(15271),
             pumrk.isilq(15271),
             typeof(long), isList: true, false, false);
-        response.SetHeader(
+        response.AddColumn(
             pumrk.isilq(15283),
             pumrk.isilq(15283),
             typeof(string), isList: false, false, false);
@@ -131,7 +131,7 @@ pumrk.isilq(10756);
         ProxmoxClient? client = null;
         try
         {
-            client = StandardRetrieveClient(sxgsh, sxgsi, request, sxgsj);
+            client = ProxmoxConnectionManager.ConnectAndLogin(Scheme, Port, request, DisableServerCertificateValidation);
 
             // The filter is a semicolon-separated list of node/type/vmid triples. Blank entries,
             // such as one left by a trailing semicolon, are skipped. A malformed entry throws and
@@ -151,12 +151,12 @@ pumrk.isilq(10756);
                 ProxmoxVmStatus? status;
                 try
                 {
-                    status = client.GetVmStatusAsync(node, type, vmid).GetAwaiter().GetResult();
+                    status = client.GetStatusCurrentAsync(node, type, vmid).GetAwaiter().GetResult();
                 }
                 catch (ProxmoxApiException)
                 {
                     // Missing resource is a data miss, not a fatal error.
-                    response.SetErrorMessage(pumrk.isilq(14876) + raw + pumrk.isilq(14914));
+                    response.AddWarning(pumrk.isilq(14876) + raw + pumrk.isilq(14914));
                     continue;
                 }
 
@@ -165,16 +165,16 @@ pumrk.isilq(10756);
                 ProxmoxVmConfig? cfg = null;
                 try
                 {
-                    cfg = client.GetVmConfigAsync(node, type, vmid).GetAwaiter().GetResult();
+                    cfg = client.GetConfigAsync(node, type, vmid).GetAwaiter().GetResult();
                 }
                 catch (ProxmoxApiException) { }
 
                 // Uptime starts from the status value. It is replaced by the guest-reported value
                 // only for one guest type in one state, and only when that call returns a value.
                 // Exceptions from that call are not caught here.
-                long uptime = status is not null ? status.pfvma() : 0L;
+                long uptime = status is not null ? status.Uptime : 0L;
                 if (type.Equals(pumrk.isilq(14916), StringComparison.OrdinalIgnoreCase)
-                    && string.Equals(status?.pfvrb(), pumrk.isilq(14938), StringComparison.OrdinalIgnoreCase))
+                    && string.Equals(status?.Status, pumrk.isilq(14938), StringComparison.OrdinalIgnoreCase))
                 {
                     var u = client.GetVmGuestUptimeAsync(node, vmid).GetAwaiter().GetResult();
                     if (u.HasValue) uptime = u.Value;
@@ -182,27 +182,27 @@ pumrk.isilq(10756);
 
                 // Values must follow the header order declared above. Missing status fields become
                 // an empty string, 0 or false.
-                response.Add(
+                response.AddRows(
                     vmid,
                     node,
                     type,
-                    status?.pfvqz() ?? string.Empty,
-                    FormatStatus(status?.pfvrb()),
-                    status?.pfvrb() ?? string.Empty,
-                    status?.pfvqy() ?? 0L,
-                    status?.pfvql() ?? 0.0,
-                    status?.pfvmb() ?? 0.0,
+                    status?.Name ?? string.Empty,
+                    FormatStatus(status?.Status),
+                    status?.Status ?? string.Empty,
+                    status?.Pid ?? 0L,
+                    status?.Cpu ?? 0.0,
+                    status?.Cpus ?? 0.0,
                     cfg?.Get(pumrk.isilq(14946)) ?? string.Empty,
                     cfg?.Get(pumrk.isilq(14959)) ?? string.Empty,
-                    status?.pfvlt() ?? 0L,
-                    status?.pfvmf() ?? 0L,
+                    status?.Mem ?? 0L,
+                    status?.MaxMem ?? 0L,
                     uptime,
-                    status?.pfvmj() ?? 0L,
+                    status?.MaxDisk ?? 0L,
                     cfg?.Get(pumrk.isilq(14974)) ?? string.Empty,
                     DescribeConfigValue(type, cfg),
-                    status?.pfmqv() ?? string.Empty,
-                    (status?.pfvtv() ?? 0) == 1,
-                    status?.pfvlh() ?? 0L,
+                    status?.Lock ?? string.Empty,
+                    (status?.Template ?? 0) == 1,
+                    status?.Disk ?? 0L,
                     unixTime(request)
                 );
                 // Only guests that produced a row are counted; skipped guests are not in the
@@ -215,7 +215,7 @@ pumrk.isilq(10756);
             // The client is disposed whether the loop completes or throws.
             client?.Dispose();
         }
-        base.ValidTotalReturn(response, totalInstances);
+        response.SetRowCount(totalInstances);
     }
 
     /// <summary>

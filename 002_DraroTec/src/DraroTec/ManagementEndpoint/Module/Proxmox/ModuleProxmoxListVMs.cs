@@ -10,7 +10,7 @@ namespace DraroTec.ManagementEndpoint.Module.Proxmox;
 /// Management command that returns one row per network adapter of each requested guest, merging
 /// configured addresses with those the guest agent reports.
 /// </summary>
-internal class ModuleProxmoxListVMs : pumqj
+internal class ModuleProxmoxListVMs : ProxmoxCommandBase
 {
 
     private const string InstancesLabel = "Instances";
@@ -19,57 +19,57 @@ pumrk.isilq(11058);
 
     public ModuleProxmoxListVMs()
     {
-        base.m_GetArguments().Add(
-            new RoyalManagementEndpointModuleCommandArgument(pumrk.isilq(12248), pumrk.isilq(12258), true, "", true)
+        base.Arguments.Add(
+            new RalteBexModuleCommandArgument(pumrk.isilq(12248), pumrk.isilq(12258), true, "", true)
         );
     }
 
     public override void HandleRequest(
-        RoyalCommon.Server.DraroTec.DraroTecRequest request,
-        RoyalCommon.Server.DraroTec.ResponseBuilder response)
+        CytaTro.Server.DraroTec.DraroTecRequest request,
+        CytaTro.Server.DraroTec.ResponseBuilder response)
     {
         
-        base.m_ValidateAccessRequirements(request, response);
-        base.SetResponseHeaderInIsValid(base.m_GetArgumentProcessor(request));
+        base.PrepareRequest(request, response);
+        base.ValidateArguments(request.Parameters);
 
         string filterCsv = string.Empty;
-        foreach (var arg in base.m_GetArguments())
+        foreach (var arg in base.Arguments)
             if (arg.Name == pumrk.isilq(11625))
-                filterCsv = arg.ToReceived(base.m_GetArgumentProcessor(request));
+                filterCsv = arg.GetArgumentValue(request.Parameters);
 
-        response.SetHeader(
+        response.AddColumn(
             pumrk.isilq(11635),
             pumrk.isilq(11635),
             typeof(string), isList: false, false, false);
-        response.SetHeader(
+        response.AddColumn(
             pumrk.isilq(11640),
             pumrk.isilq(11640),
             typeof(string), isList: true, false, false);
-        response.SetHeader(
+        response.AddColumn(
             pumrk.isilq(11655),
             pumrk.isilq(11655),
             typeof(string), isList: true, false, false);
-        response.SetHeader(
+        response.AddColumn(
             pumrk.isilq(11671),
             pumrk.isilq(11671),
             typeof(string), isList: true, false, false);
-        response.SetHeader(
+        response.AddColumn(
             pumrk.isilq(11731),
             pumrk.isilq(11756),
             typeof(string), isList: true, false, false);
-        response.SetHeader(
+        response.AddColumn(
             pumrk.isilq(11773),
             pumrk.isilq(11773),
             typeof(string), isList: true, false, false);
-        response.SetHeader(
+        response.AddColumn(
             pumrk.isilq(11275),
             pumrk.isilq(11349),
             typeof(string), isList: true, false, false);
-        response.SetHeader(
+        response.AddColumn(
             pumrk.isilq(8988),
             pumrk.isilq(8988),
             typeof(string), isList: true, false, false);
-        response.SetHeader(
+        response.AddColumn(
             pumrk.isilq(8458),
             pumrk.isilq(8458),
             typeof(string), isList: false, false, false);
@@ -78,7 +78,7 @@ pumrk.isilq(11058);
         ProxmoxClient? client = null;
         try
         {
-            client = StandardRetrieveClient(sxgsh, sxgsi, request, sxgsj);
+            client = ProxmoxConnectionManager.ConnectAndLogin(Scheme, Port, request, DisableServerCertificateValidation);
 
             // The filter uses the same node/type/vmid triple format as the instance listing. Blank
             // entries are skipped, and a malformed one throws for the whole request.
@@ -97,11 +97,11 @@ pumrk.isilq(11058);
                 ProxmoxVmConfig? cfg = null;
                 try
                 {
-                    cfg = client.GetVmConfigAsync(node, type, vmid).GetAwaiter().GetResult();
+                    cfg = client.GetConfigAsync(node, type, vmid).GetAwaiter().GetResult();
                 }
                 catch (ProxmoxApiException)
                 {
-                    response.SetErrorMessage(pumrk.isilq(8585) + raw + pumrk.isilq(8623));
+                    response.AddWarning(pumrk.isilq(8585) + raw + pumrk.isilq(8623));
                     continue;
                 }
 
@@ -115,7 +115,7 @@ pumrk.isilq(11058);
                 {
                     try
                     {
-                        agentResp = client.GetVmAgentInterfacesAsync(node, vmid).GetAwaiter().GetResult();
+                        agentResp = client.GetAgentInterfacesAsync(node, vmid).GetAwaiter().GetResult();
                         agentMap = MapAgentAddresses(agentResp);
                     }
                     catch (ProxmoxApiException) { }
@@ -128,7 +128,7 @@ pumrk.isilq(11058);
                 {
                     foreach (var kv in agentMap)
                     {
-                        response.Add(
+                        response.AddRows(
                             vmid, node, type,
                             string.Empty, kv.Key, string.Empty,
                             string.Join(pumrk.isilq(8273), kv.Value),
@@ -162,7 +162,7 @@ pumrk.isilq(11058);
                                   ? pumrk.isilq(8380)
                                   : pumrk.isilq(8359);
 
-                    response.Add(
+                    response.AddRows(
                         vmid,
                         node,
                         type,
@@ -181,7 +181,7 @@ pumrk.isilq(11058);
         {
             client?.Dispose();
         }
-        base.ValidTotalReturn(response, totalInstances);
+        response.SetRowCount(totalInstances);
     }
 
     /// <summary>
@@ -274,15 +274,15 @@ pumrk.isilq(11058);
     private static Dictionary<string, List<string>> MapAgentAddresses(ProxmoxAgentInterfacesResponse? resp)
     {
         var map = new Dictionary<string, List<string>>(StringComparer.OrdinalIgnoreCase);
-        if (resp?.gofgh == null) return map;
-        foreach (var iface in resp.gofgh)
+        if (resp?.Result == null) return map;
+        foreach (var iface in resp.Result)
         {
-            if (string.IsNullOrWhiteSpace(iface?.godja) || iface.goggx == null) continue;
-            string mac = iface.godja.ToUpperInvariant();
+            if (string.IsNullOrWhiteSpace(iface?.HardwareAddress) || iface.IpAddresses == null) continue;
+            string mac = iface.HardwareAddress.ToUpperInvariant();
             if (!map.TryGetValue(mac, out var ips)) { ips = new List<string>(); map[mac] = ips; }
-            foreach (var a in iface.goggx)
-                if (!string.IsNullOrWhiteSpace(a?.gedez) && !IsIgnoredAddress(a.gedac))
-                    ips.Add(a.gedac);
+            foreach (var a in iface.IpAddresses)
+                if (!string.IsNullOrWhiteSpace(a?.IpAddress) && !IsIgnoredAddress(a.IpAddress))
+                    ips.Add(a.IpAddress);
         }
         return map;
     }

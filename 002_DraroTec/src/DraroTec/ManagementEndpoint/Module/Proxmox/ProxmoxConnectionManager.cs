@@ -56,11 +56,11 @@ public class ProxmoxConnectionManager
 		ProxmoxClient    client        = new ProxmoxClient(baseUrl, auth, disableServerCertificateValidation, null);
 
 		// Only password auth logs in here; token auth returns the client without a login call.
-		if (auth.AuthType == ProxmoxAuthMode.UsernamePassword)
+		if (auth.Mode == ProxmoxAuthMode.UsernamePassword)
 		{
 			try
 			{
-				client.LoginAsync(cancellationToken: default).GetAwaiter().GetResult();
+				client.LoginAsync(ct: default).GetAwaiter().GetResult();
 			}
 			catch
 			{
@@ -128,7 +128,7 @@ public class ProxmoxConnectionManager
 				throw new ArgumentException("'Password' argument must contain the token secret when an API token id is supplied via 'User'.");
 			}
 
-			return new ProxmoxAuth(username, realmIdOrEmpty, tokenId, passwordOrTokenSecret);
+			return ProxmoxAuth.WithToken(username, realmIdOrEmpty, tokenId, passwordOrTokenSecret);
 		}
 
 		// Password mode. The Password argument may legitimately contain whitespace inside a
@@ -138,7 +138,7 @@ public class ProxmoxConnectionManager
 			throw new ArgumentException("'User' argument must supply a username (with optional '@realm') when used as a password.");
 		}
 
-		return new ProxmoxAuth(username, realmIdOrEmpty, passwordOrTokenSecret);
+		return ProxmoxAuth.WithPassword(username, realmIdOrEmpty, passwordOrTokenSecret);
 	}
 
 	/// <summary>Release the supplied ProxmoxClient.</summary>

@@ -64,7 +64,7 @@ internal class ProxmoxTagOrderGetCommand : ProxmoxCommandBase
 			{
 				// TryParse sets the out value to false when it fails, so "yes" or "1" both mean
 				// live data.
-				bool.TryParse(argument.GetArgumentValue(request.Rq), out returnFakeData);
+				bool.TryParse(argument.GetArgumentValue(request.Parameters), out returnFakeData);
 			}
 		}
 
@@ -107,7 +107,7 @@ internal class ProxmoxTagOrderGetCommand : ProxmoxCommandBase
 			string tagOrder = string.Empty;
 			try
 			{
-				ProxmoxClusterOptions options  = client.GetClusterOptionsAsync(cancellationToken: default).GetAwaiter().GetResult();
+				ProxmoxClusterOptions options  = client.GetClusterOptionsAsync(ct: default).GetAwaiter().GetResult();
 				ProxmoxTagStyle?      tagStyle = options?.TagStyle;
 				tagOrder = tagStyle?.Ordering ?? string.Empty;
 			}

@@ -30,7 +30,7 @@ internal class ProxmoxTasksGetCommand : ProxmoxCommandBase
 	public override void HandleRequest(CytaTro.Server.DraroTec.DraroTecRequest request, CytaTro.Server.DraroTec.ResponseBuilder responseBuilder)
 	{
 		this.PrepareRequest(request, responseBuilder);
-		this.SetDebugAnchor(request.Rq);
+		this.ValidateArguments(request.Parameters);
 
 		string tasks          = string.Empty;
 		int    timeoutSeconds = 300;
@@ -40,17 +40,17 @@ internal class ProxmoxTasksGetCommand : ProxmoxCommandBase
 		{
 			if (string.Equals(argument.Name, TasksArgumentName, StringComparison.Ordinal))
 			{
-				tasks = argument.GetArgumentValue(request.Rq);
+				tasks = argument.GetArgumentValue(request.Parameters);
 			}
 			else if (string.Equals(argument.Name, TimeoutSecondsArgumentName, StringComparison.Ordinal))
 			{
 				// Non-numeric, zero or negative values keep the defaults of 300 s and 500 ms.
-				if (int.TryParse(argument.GetArgumentValue(request.Rq), out int parsedTimeout) && parsedTimeout > 0)
+				if (int.TryParse(argument.GetArgumentValue(request.Parameters), out int parsedTimeout) && parsedTimeout > 0)
 				{
 					timeoutSeconds = parsedTimeout;
 				}
 			}
-			else if (string.Equals(argument.Name, PollIntervalMsArgumentName, StringComparison.Ordinal) && int.TryParse(argument.GetArgumentValue(request.Rq), out int parsedInterval) && parsedInterval > 0)
+			else if (string.Equals(argument.Name, PollIntervalMsArgumentName, StringComparison.Ordinal) && int.TryParse(argument.GetArgumentValue(request.Parameters), out int parsedInterval) && parsedInterval > 0)
 			{
 				pollIntervalMs = parsedInterval;
 			}
