@@ -56,6 +56,30 @@ public sealed class StandInServer
                 return Data(ClusterStatus());
             case ["cluster", "options"] when method == "GET":
                 return Data(Obj("cluster")["options"]?.DeepClone());
+            case ["cluster", "options"] when method == "PUT":
+                var options = (Obj("cluster")["options"] ??= new JsonObject()).AsObject();
+                if (form?["tag-style"].ToString() is { Length: > 0 } tagStyle)
+                    options["tag-style"] = new JsonObject(tagStyle.Split(',').Select(p => p.Split('=', 2))
+                        .Select(p => KeyValuePair.Create(p[0], (JsonNode?)(p.Length > 1 ? p[1] : ""))));
+                return Data(null);
+            case ["access", "users"] when method == "POST":
+                var newUser = Form("userid");
+                if (!newUser.Contains('@')) return Error(HttpStatusCode.BadRequest, "userid: invalid format");
+                if (Obj("users").ContainsKey(newUser)) return Error(HttpStatusCode.InternalServerError, $"create user failed: user '{newUser}' already exists");
+                var created = new JsonObject { ["enable"] = 1 };
+                foreach (var key in new[] { "password", "email", "comment" })
+                    if (Form(key).Length > 0) created[key] = Form(key);
+                Obj("users")[newUser] = created;
+                return Data(null);
+            case ["access", "users", var userId] when method == "PUT":
+                if (Obj("users")[userId] is not JsonObject existing) return Error(HttpStatusCode.InternalServerError, $"update user failed: no such user ('{userId}')");
+                foreach (var (key, value) in form ?? FormCollection.Empty)
+                    existing[key] = key == "enable" ? int.Parse(value.ToString()) : value.ToString();
+                return Data(null);
+            case ["nodes", var node, "status"] when method == "GET":
+                return Obj("nodes")[node] is JsonObject status ? Data(status["status"]?.DeepClone()) : Error(HttpStatusCode.InternalServerError, $"no such node '{node}'");
+            case ["nodes", var node, "apt", "update"] when method == "GET":
+                return Obj("nodes")[node] is JsonObject host ? Data(host["apt"]?.DeepClone() ?? new JsonArray()) : Error(HttpStatusCode.InternalServerError, $"no such node '{node}'");
             case ["nodes", var node, "tasks", var upid, "status"] when method == "GET":
                 return TaskStatus(node, upid);
             case ["nodes", var node, var type, var vmid, .. var rest] when type is "qemu" or "lxc":

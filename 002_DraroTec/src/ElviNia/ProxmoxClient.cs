@@ -139,6 +139,49 @@ public class ProxmoxClient : IDisposable
     {
         return GetAsync<ProxmoxClusterOptions>("cluster/options", ct);
     }
+    /// <summary>Setzt die Tag-Sortierung des Clusters: <c>PUT /cluster/options</c> mit <c>tag-style=ordering=…</c>.</summary>
+    public Task SetTagOrderingAsync(string ordering, CancellationToken ct = default(CancellationToken))
+    {
+        Dictionary<string, string> form = new Dictionary<string, string>();
+        form["tag-style"] = "ordering=" + ordering;
+        return PutAsync<object>("cluster/options", form, ct);
+    }
+    /// <summary>Holt /nodes/{node}/status (Laufzeit, CPU, Speicher, Versionen).</summary>
+    public Task<ProxmoxNodeStatus> GetNodeStatusAsync(string node, CancellationToken ct = default(CancellationToken))
+    {
+        return GetAsync<ProxmoxNodeStatus>($"nodes/{EscapePathSegment(node)}/status", ct);
+    }
+    /// <summary>Holt die verfügbaren Paket-Updates eines Nodes: <c>GET /nodes/{node}/apt/update</c>.</summary>
+    public Task<List<ProxmoxAptUpdate>> GetAptUpdatesAsync(string node, CancellationToken ct = default(CancellationToken))
+    {
+        return GetAsync<List<ProxmoxAptUpdate>>($"nodes/{EscapePathSegment(node)}/apt/update", ct);
+    }
+    /// <summary>Legt einen Benutzer an: <c>POST /access/users</c>. Leere optionale Felder werden nicht gesendet.</summary>
+    public Task CreateUserAsync(string userId, string password = null, string email = null, string comment = null, CancellationToken ct = default(CancellationToken))
+    {
+        Dictionary<string, string> form = new Dictionary<string, string>();
+        form["userid"] = userId ?? string.Empty;
+        if (!string.IsNullOrEmpty(password))
+        {
+            form["password"] = password;
+        }
+        if (!string.IsNullOrEmpty(email))
+        {
+            form["email"] = email;
+        }
+        if (!string.IsNullOrEmpty(comment))
+        {
+            form["comment"] = comment;
+        }
+        return PostAsync<object>("access/users", form, ct);
+    }
+    /// <summary>Sperrt einen Benutzer: <c>PUT /access/users/{userid}</c> mit <c>enable=0</c>.</summary>
+    public Task DisableUserAsync(string userId, CancellationToken ct = default(CancellationToken))
+    {
+        Dictionary<string, string> form = new Dictionary<string, string>();
+        form["enable"] = "0";
+        return PutAsync<object>("access/users/" + EscapePathSegment(userId), form, ct);
+    }
     /// <summary>Holt /nodes/{node}/{type}/{vmid}/status/current.</summary>
     public Task<ProxmoxVmStatus> GetStatusCurrentAsync(string node, string type, string vmid, CancellationToken ct = default(CancellationToken))
     {

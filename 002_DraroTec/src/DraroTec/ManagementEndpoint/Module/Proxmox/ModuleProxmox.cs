@@ -24,5 +24,11 @@ public class ModuleProxmox : RalteBexModuleBase
 		this.Commands.Add(new ProxmoxTaskStatusGetCommand());
 		this.Commands.Add(new ProxmoxStartTaskCommand());
 		this.Commands.Add(new ProxmoxTasksGetCommand());
+		this.Commands.Add(new GetServerInfo());
+		this.Commands.Add(new GetClusterStatus());
+		this.Commands.Add(new GetNoVNCTicket());
+		this.Commands.Add(new GetInstanceMetrics());
+		this.Commands.Add(new ModuleProxmoxListInstances());
+		this.Commands.Add(new ModuleProxmoxListVMs());
 	}
 }

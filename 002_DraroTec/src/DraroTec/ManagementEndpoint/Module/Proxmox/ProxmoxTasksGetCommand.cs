@@ -170,7 +170,7 @@ internal class ProxmoxTasksGetCommand : ProxmoxCommandBase
 	/// Read the node name out of a UPID ("UPID:node:..."). Returns null when the value is not a UPID
 	/// or carries no node.
 	/// </summary>
-	private static string? NodeFromUpid(string upid)
+	internal static string? NodeFromUpid(string upid)
 	{
 		if (string.IsNullOrEmpty(upid))
 		{
