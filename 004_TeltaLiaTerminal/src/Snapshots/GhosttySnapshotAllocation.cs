@@ -52,11 +52,11 @@ namespace TeltaLia.Terminal.Snapshots
                 + Area(capacity.GraphemeBytes)
                 + Area(capacity.HyperlinkBytes)
                 + Area(capacity.StringBytes);
-            return (bytes + PageSize - 1) / PageSize * PageSize;
+            return GhosttySnapshotLiveAllocation.Align(bytes, PageSize);
         }
 
         private static ulong Area(ulong bytes)
-            => (bytes + AreaAlignment - 1) / AreaAlignment * AreaAlignment;
+            => GhosttySnapshotLiveAllocation.Align(bytes, AreaAlignment);
     }
 
     /// <summary>The style table of a snapshot page.</summary>

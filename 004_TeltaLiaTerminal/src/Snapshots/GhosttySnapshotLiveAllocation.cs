@@ -177,7 +177,7 @@ namespace TeltaLia.Terminal.Snapshots
         internal static ulong Add(ulong left, ulong right)
             => ulong.MaxValue - left < right ? ulong.MaxValue : left + right;
 
-        private static ulong Align(ulong bytes, ulong alignment)
+        internal static ulong Align(ulong bytes, ulong alignment)
             => (bytes + alignment - 1) & ~(alignment - 1);
     }
 }
