@@ -12,7 +12,6 @@ namespace ProxmoxStandIn;
 
 public sealed class StandInServer
 {
-    static readonly string[] Timeframes = ["hour", "day", "week", "month", "year"];
     readonly JsonObject state;
     readonly Dictionary<string, (string User, string Csrf)> tickets = [];
     readonly Dictionary<string, int> taskReads = [];
@@ -60,7 +59,7 @@ public sealed class StandInServer
                 var options = (Obj("cluster")["options"] ??= new JsonObject()).AsObject();
                 if (form?["tag-style"].ToString() is { Length: > 0 } tagStyle)
                     options["tag-style"] = new JsonObject(tagStyle.Split(',').Select(p => p.Split('=', 2))
-                        .Select(p => KeyValuePair.Create(p[0], (JsonNode?)(p.Length > 1 ? p[1] : ""))));
+                        .Select(p => KeyValuePair.Create(p[0], p.Length < 2 ? "" : p[0] == "case-sensitive" ? (JsonNode?)int.Parse(p[1]) : p[1])));
                 return Data(null);
             case ["access", "users"] when method == "POST":
                 var newUser = Form("userid");
@@ -206,7 +205,7 @@ public sealed class StandInServer
             case ["vncproxy"] when method == "POST":
                 return Data(new JsonObject { ["port"] = "5900", ["ticket"] = $"PVEVNC:{Convert.ToHexString(RandomNumberGenerator.GetBytes(16))}", ["user"] = user });
             case ["agent", var command] when (string?)guest["type"] == "qemu":
-                return Agent(guest, command, method == "POST" ? form?["command"].ToString() : request.Query["pid"].ToString());
+                return Agent(guest, command, request.Query["file"].ToString());
             default:
                 return Error(HttpStatusCode.NotImplemented, $"Method '{method} {string.Join('/', rest)}' not implemented");
         }
@@ -238,10 +237,10 @@ public sealed class StandInServer
     }
 
     /// <summary>
-    /// The guest agent's answers. Of the commands exec may run, it knows only "cat /proc/uptime",
-    /// read from the guest's uptime; exec-status reads back what exec ran.
+    /// The guest agent's answers. Of the guest's files, file-read knows only /proc/uptime, read from
+    /// the guest's uptime.
     /// </summary>
-    IResult Agent(JsonObject guest, string command, string? argument)
+    IResult Agent(JsonObject guest, string command, string file)
     {
         if (guest["agent"] is not JsonObject agent)
             return Error(HttpStatusCode.InternalServerError, "QEMU guest agent is not running");
@@ -249,20 +248,9 @@ public sealed class StandInServer
         {
             "network-get-interfaces" => Data(new JsonObject { ["result"] = agent["interfaces"]?.DeepClone() ?? new JsonArray() }),
             "get-fsinfo" => Data(new JsonObject { ["result"] = agent["fsinfo"]?.DeepClone() ?? new JsonArray() }),
-            "exec" => Data(new JsonObject { ["pid"] = Exec(agent, argument ?? "") }),
-            "exec-status" when agent["exec"]?[argument ?? ""] is JsonObject status => Data(status.DeepClone()),
-            "exec-status" => Error(HttpStatusCode.InternalServerError, $"Agent error: PID {argument} does not exist"),
+            "file-read" when file == "/proc/uptime" => Data(new JsonObject { ["content"] = $"{guest["uptime"]}.00 0.00\n", ["truncated"] = false }),
+            "file-read" => Error(HttpStatusCode.InternalServerError, $"Agent error: Failed to open file '{file}': No such file or directory"),
             _ => Error(HttpStatusCode.NotImplemented, $"agent command '{command}' not implemented"),
         };
-
-        int Exec(JsonObject agent, string commandLine)
-        {
-            var runs = (agent["exec"] ??= new JsonObject()).AsObject();
-            var pid = 1000 + runs.Count;
-            runs[pid.ToString()] = commandLine == "cat /proc/uptime"
-                ? new JsonObject { ["exited"] = 1, ["exitcode"] = 0, ["out-data"] = $"{guest["uptime"]}.00 0.00\n" }
-                : new JsonObject { ["exited"] = 1, ["exitcode"] = 127, ["err-data"] = $"{commandLine}: not found\n" };
-            return pid;
-        }
     }
 }

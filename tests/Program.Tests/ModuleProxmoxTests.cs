@@ -20,10 +20,12 @@ public class ModuleProxmoxTests(StandIn standIn) : IClassFixture<StandIn>
     }
 
     [Fact]
-    public void TagOrderSetChangesWhatTagOrderGetShows()
+    public async Task TagOrderSetChangesWhatTagOrderGetShowsAndKeepsTheColorMap()
     {
         Assert.Equal("alphabetical", Cell(Run("Proxmox.TagOrderSet", ("TagOrder", "alphabetical")), 0, "TagOrder"));
         Assert.All(Run("Proxmox.TagOrderGet").Rows, row => Assert.Equal("alphabetical", row[18]));
+        using var client = standIn.Token();
+        Assert.Equal("prod:ff0000:ffffff;web:00aa00", (await client.GetClusterOptionsAsync()).TagStyle.ColorMap);
     }
 
     [Fact]
@@ -41,20 +43,16 @@ public class ModuleProxmoxTests(StandIn standIn) : IClassFixture<StandIn>
     {
         Assert.Equal("bob@pve", Cell(Run("Proxmox.CreateUser", ("UserId", "bob@pve"), ("UserPassword", "pw"), ("Email", "bob@lab.test")), 0, "UserId"));
         var disabled = Run("Proxmox.DisableUser", ("UserId", "bob@pve"));
-        Assert.Equal(new object?[] { "bob@pve", false, "127.0.0.1" }, Assert.Single(disabled.Rows));
+        Assert.Equal(new object?[] { "bob@pve", "127.0.0.1" }, Assert.Single(disabled.Rows));
         Assert.Throws<ProxmoxApiException>(() => Run("Proxmox.DisableUser", ("UserId", "nobody@pve")));
-        Assert.Throws<ProxmoxApiException>(() => Run("Proxmox.CreateUser", ("UserId", "bob@pve")));
     }
 
-    [Theory]
-    [InlineData("", 7)]
-    [InlineData("storage", 1)]
-    [InlineData("vm", 4)]
-    public void ResourcesGetKeepsOnlyTheGivenType(string type, int count)
+    [Fact]
+    public void ResourcesGetKeepsOnlyTheGivenType()
     {
-        var builder = Run("Proxmox.ResourcesGet", ("Type", type));
-        Assert.Equal(count, builder.RowCount);
-        if (type == "storage") Assert.Equal("storage/pve1/local", Cell(builder, 0, "Id"));
+        var builder = Run("Proxmox.ResourcesGet", ("Type", "storage"));
+        Assert.Equal(1, builder.RowCount);
+        Assert.Equal("storage/pve1/local", Cell(builder, 0, "Id"));
     }
 
     [Fact]

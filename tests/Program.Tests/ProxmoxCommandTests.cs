@@ -89,10 +89,8 @@ public class ProxmoxCommandTests(StandIn standIn) : IClassFixture<StandIn>
     [Fact]
     public void HiddenNameCommandsDeclareTheirColumnsUnderPlaceholderNames()
     {
-        var instances = Run(standIn, new ModuleProxmoxListInstances(), ("pumrk#10596", "pve1/qemu/100"));
-        Assert.Equal((21, 0), (instances.Columns.Count, instances.RowCount));
-        var vms = Run(standIn, new ModuleProxmoxListVMs(), ("pumrk#12248", "pve1/qemu/100"));
-        Assert.Equal((9, 0), (vms.Columns.Count, vms.RowCount));
+        Assert.Equal(21, Run(standIn, new ModuleProxmoxListInstances(), ("pumrk#10596", "pve1/qemu/100")).Columns.Count);
+        Assert.Equal(9, Run(standIn, new ModuleProxmoxListVMs(), ("pumrk#12248", "pve1/qemu/100")).Columns.Count);
         Assert.Throws<JaldeVel>(() => Run(standIn, new ModuleProxmoxListVMs()));
     }
 

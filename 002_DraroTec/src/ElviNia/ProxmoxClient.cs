@@ -139,12 +139,30 @@ public class ProxmoxClient : IDisposable
     {
         return GetAsync<ProxmoxClusterOptions>("cluster/options", ct);
     }
-    /// <summary>Setzt die Tag-Sortierung des Clusters: <c>PUT /cluster/options</c> mit <c>tag-style=ordering=…</c>.</summary>
-    public Task SetTagOrderingAsync(string ordering, CancellationToken ct = default(CancellationToken))
+    /// <summary>
+    /// Setzt die Tag-Sortierung des Clusters: <c>PUT /cluster/options</c> mit <c>tag-style</c>. Da der Server
+    /// die ganze Option ersetzt, werden die übrigen gelesenen Schlüssel unverändert mitgesendet.
+    /// </summary>
+    public async Task SetTagOrderingAsync(string ordering, CancellationToken ct = default(CancellationToken))
     {
+        ProxmoxTagStyle current = (await GetClusterOptionsAsync(ct).ConfigureAwait(false))?.TagStyle;
+        List<string> parts = new List<string>();
+        if (current?.CaseSensitive != null)
+        {
+            parts.Add("case-sensitive=" + current.CaseSensitive);
+        }
+        if (!string.IsNullOrEmpty(current?.ColorMap))
+        {
+            parts.Add("color-map=" + current.ColorMap);
+        }
+        parts.Add("ordering=" + ordering);
+        if (!string.IsNullOrEmpty(current?.Shape))
+        {
+            parts.Add("shape=" + current.Shape);
+        }
         Dictionary<string, string> form = new Dictionary<string, string>();
-        form["tag-style"] = "ordering=" + ordering;
-        return PutAsync<object>("cluster/options", form, ct);
+        form["tag-style"] = string.Join(",", parts);
+        await PutAsync<object>("cluster/options", form, ct).ConfigureAwait(false);
     }
     /// <summary>Holt /nodes/{node}/status (Laufzeit, CPU, Speicher, Versionen).</summary>
     public Task<ProxmoxNodeStatus> GetNodeStatusAsync(string node, CancellationToken ct = default(CancellationToken))
@@ -262,28 +280,21 @@ public class ProxmoxClient : IDisposable
     }
 
     /// <summary>
-    /// Laufzeit des Gasts in Sekunden, wie der QEMU-Guest-Agent sie meldet: <c>/proc/uptime</c>
-    /// über <c>POST agent/exec</c> und <c>GET agent/exec-status</c>.
+    /// Laufzeit des Gasts in Sekunden, wie der QEMU-Guest-Agent sie meldet: die erste Zahl aus
+    /// <c>/proc/uptime</c> über <c>GET agent/file-read</c>.
     /// <c>null</c>, wenn kein Agent erreichbar ist oder keine verwertbaren Daten vorliegen.
     /// </summary>
     public async Task<long?> GetVmGuestUptimeAsync(string node, string vmid, CancellationToken ct = default(CancellationToken))
     {
         try
         {
-            string path = $"nodes/{EscapePathSegment(node)}/qemu/{EscapePathSegment(vmid)}/agent/";
-            Dictionary<string, string> form = new Dictionary<string, string>();
-            form["command"] = "cat /proc/uptime";
-            ProxmoxAgentExec exec = await PostAsync<ProxmoxAgentExec>(path + "exec", form, ct).ConfigureAwait(false);
-            if (exec == null)
+            string path = $"nodes/{EscapePathSegment(node)}/qemu/{EscapePathSegment(vmid)}/agent/file-read?file=" + Uri.EscapeDataString("/proc/uptime");
+            ProxmoxAgentFileRead file = await GetAsync<ProxmoxAgentFileRead>(path, ct).ConfigureAwait(false);
+            if (string.IsNullOrWhiteSpace(file?.Content))
             {
                 return null;
             }
-            ProxmoxAgentExecStatus status = await GetAsync<ProxmoxAgentExecStatus>(path + "exec-status?pid=" + exec.Pid, ct).ConfigureAwait(false);
-            if (status == null || status.Exited != 1 || status.ExitCode != 0 || string.IsNullOrWhiteSpace(status.OutData))
-            {
-                return null;
-            }
-            string seconds = status.OutData.Trim().Split(' ')[0];
+            string seconds = file.Content.Trim().Split(' ')[0];
             return double.TryParse(seconds, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double uptime) ? (long)uptime : null;
         }
         catch (ProxmoxApiException)

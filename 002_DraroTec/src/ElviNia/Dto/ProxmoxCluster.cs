@@ -49,4 +49,9 @@ public class ProxmoxTagStyle
 {
     /// <summary>Sortierung der Tags: <c>config</c> oder <c>alphabetical</c>.</summary>
     public string Ordering { get; set; }
+    [JsonPropertyName("color-map")]
+    public string ColorMap { get; set; }
+    public string Shape { get; set; }
+    [JsonPropertyName("case-sensitive")]
+    public int? CaseSensitive { get; set; }
 }

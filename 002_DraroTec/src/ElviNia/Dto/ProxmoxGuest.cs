@@ -77,7 +77,6 @@ public class ProxmoxAgentInterfacesResponse
 /// <summary>Eine Netzwerk-Schnittstelle, wie der Guest-Agent sie meldet.</summary>
 public class ProxmoxAgentInterface
 {
-    public string Name { get; set; }
     [JsonPropertyName("hardware-address")]
     public string HardwareAddress { get; set; }
     [JsonPropertyName("ip-addresses")]
@@ -111,26 +110,15 @@ public class ProxmoxAgentFileSystem
     public long UsedBytes { get; set; }
 }
 
-/// <summary>Antwort von POST agent/exec.</summary>
-public class ProxmoxAgentExec
+/// <summary>Antwort von GET agent/file-read.</summary>
+public class ProxmoxAgentFileRead
 {
-    public long Pid { get; set; }
-}
-
-/// <summary>Antwort von GET agent/exec-status.</summary>
-public class ProxmoxAgentExecStatus
-{
-    public int Exited { get; set; }
-    public int ExitCode { get; set; }
-    [JsonPropertyName("out-data")]
-    public string OutData { get; set; }
+    public string Content { get; set; }
 }
 
 /// <summary>Antwort von /nodes/{node}/tasks/{upid}/status.</summary>
 public class ProxmoxTaskStatus
 {
-    public string Upid { get; set; }
-    public string Node { get; set; }
     /// <summary><c>running</c> oder <c>stopped</c>.</summary>
     public string Status { get; set; }
     public string ExitStatus { get; set; }

@@ -1,8 +1,6 @@
 using System;
-using System.Collections.Generic;
 using CytaTro.Server.DraroTec;
 using ElviNia;
-using ElviNia.Dto;
 
 namespace DraroTec.ManagementEndpoint.Module.Proxmox;
 
@@ -13,10 +11,10 @@ namespace DraroTec.ManagementEndpoint.Module.Proxmox;
 /// </summary>
 internal class ProxmoxCreateUserCommand : ProxmoxCommandBase
 {
-	private const string UserIdArgumentName = "UserId";
+	private const string UserIdArgumentName       = "UserId";
 	private const string UserPasswordArgumentName = "UserPassword";
-	private const string EmailArgumentName = "Email";
-	private const string CommentArgumentName = "Comment";
+	private const string EmailArgumentName        = "Email";
+	private const string CommentArgumentName      = "Comment";
 
 	public override string Name { get; } = "Proxmox.CreateUser";
 
@@ -33,10 +31,10 @@ internal class ProxmoxCreateUserCommand : ProxmoxCommandBase
 		this.PrepareRequest(request, responseBuilder);
 		this.ValidateArguments(request.Parameters);
 
-		string userId = string.Empty;
+		string userId       = string.Empty;
 		string userPassword = string.Empty;
-		string email = string.Empty;
-		string comment = string.Empty;
+		string email        = string.Empty;
+		string comment      = string.Empty;
 
 		foreach (RalteBexModuleCommandArgument argument in this.Arguments)
 		{

@@ -1,15 +1,13 @@
 using System;
-using System.Collections.Generic;
 using CytaTro.Server.DraroTec;
 using ElviNia;
-using ElviNia.Dto;
 
 namespace DraroTec.ManagementEndpoint.Module.Proxmox;
 
 /// <summary>
 /// Command: Proxmox.DisableUser
 /// 
-/// Disable a Proxmox VE user. One row with the user id and its enabled state.
+/// Disable a Proxmox VE user. One row with the user id.
 /// </summary>
 internal class ProxmoxDisableUserCommand : ProxmoxCommandBase
 {
@@ -38,7 +36,6 @@ internal class ProxmoxDisableUserCommand : ProxmoxCommandBase
 		}
 
 		responseBuilder.AddColumn("UserId", "UserId", typeof(string), false, false, false);
-		responseBuilder.AddColumn("Enabled", "Enabled", typeof(bool), true, false, false);
 		responseBuilder.AddColumn("Host", "Host", typeof(string), false, false, false);
 
 		ProxmoxClient? client   = null;
@@ -49,7 +46,7 @@ internal class ProxmoxDisableUserCommand : ProxmoxCommandBase
 			client = ProxmoxConnectionManager.ConnectAndLogin(Scheme, Port, request, DisableServerCertificateValidation);
 
 			client.DisableUserAsync(userId, ct: default).GetAwaiter().GetResult();
-			responseBuilder.AddRows(userId, false, ProxmoxArgsCommon.ProxmoxHostIpOrNameOrNameWithDomainFromRequest(request));
+			responseBuilder.AddRows(userId, ProxmoxArgsCommon.ProxmoxHostIpOrNameOrNameWithDomainFromRequest(request));
 			rowCount++;
 		}
 		finally

@@ -9,7 +9,8 @@ namespace DraroTec.ManagementEndpoint.Module.Proxmox;
 /// <summary>
 /// Command: Proxmox.NodeStatusGet
 /// 
-/// Return the status of each node of the cluster: uptime, CPU, memory, root file system and versions. One row per node.
+/// Return the status of each node of the cluster: uptime, CPU, memory, root file system and
+/// versions. One row per node.
 /// </summary>
 internal class ProxmoxNodeStatusGetCommand : ProxmoxCommandBase
 {
@@ -18,7 +19,6 @@ internal class ProxmoxNodeStatusGetCommand : ProxmoxCommandBase
 	public override void HandleRequest(CytaTro.Server.DraroTec.DraroTecRequest request, CytaTro.Server.DraroTec.ResponseBuilder responseBuilder)
 	{
 		this.PrepareRequest(request, responseBuilder);
-		this.ValidateArguments(request.Parameters);
 
 		responseBuilder.AddColumn("Node", "Node", typeof(string), false, false, false);
 		responseBuilder.AddColumn("Uptime", "Uptime", typeof(long), true, false, false);

@@ -1,20 +1,19 @@
 using System;
-using System.Collections.Generic;
 using CytaTro.Server.DraroTec;
 using ElviNia;
-using ElviNia.Dto;
 
 namespace DraroTec.ManagementEndpoint.Module.Proxmox;
 
 /// <summary>
 /// Command: Proxmox.StartTask
 /// 
-/// Change the state of one or more guests, which starts one Proxmox VE task each. One row per guest with its task's UPID, so that Node/Upid can be passed to Proxmox.TasksGet.
+/// Change the state of one or more guests, which starts one Proxmox VE task each. One row per guest
+/// with its task's UPID, so that Node/Upid can be passed to Proxmox.TasksGet.
 /// </summary>
 internal class ProxmoxStartTaskCommand : ProxmoxCommandBase
 {
 	private const string InstancesArgumentName = "Instances";
-	private const string StateArgumentName = "State";
+	private const string StateArgumentName     = "State";
 
 	public override string Name { get; } = "Proxmox.StartTask";
 
@@ -30,7 +29,7 @@ internal class ProxmoxStartTaskCommand : ProxmoxCommandBase
 		this.ValidateArguments(request.Parameters);
 
 		string instances = string.Empty;
-		string state = string.Empty;
+		string state     = string.Empty;
 
 		foreach (RalteBexModuleCommandArgument argument in this.Arguments)
 		{

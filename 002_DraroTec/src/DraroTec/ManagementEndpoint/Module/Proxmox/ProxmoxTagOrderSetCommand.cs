@@ -1,15 +1,14 @@
 using System;
-using System.Collections.Generic;
 using CytaTro.Server.DraroTec;
 using ElviNia;
-using ElviNia.Dto;
 
 namespace DraroTec.ManagementEndpoint.Module.Proxmox;
 
 /// <summary>
 /// Command: Proxmox.TagOrderSet
 /// 
-/// Set the cluster's tag ordering (the ordering of the tag-style option). One row with the new order.
+/// Set the cluster's tag ordering (the ordering of the tag-style option). One row with the new
+/// order.
 /// </summary>
 internal class ProxmoxTagOrderSetCommand : ProxmoxCommandBase
 {

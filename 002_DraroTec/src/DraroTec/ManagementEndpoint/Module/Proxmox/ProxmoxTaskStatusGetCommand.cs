@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using CytaTro.Server.DraroTec;
 using ElviNia;
 using ElviNia.Dto;
@@ -9,7 +8,9 @@ namespace DraroTec.ManagementEndpoint.Module.Proxmox;
 /// <summary>
 /// Command: Proxmox.TaskStatusGet
 /// 
-/// Return the current status of one or more Proxmox VE tasks without waiting for them. Entries are separated by ';' and given either as "node/UPID" or as a bare UPID whose node is read from the UPID itself.
+/// Return the current status of one or more Proxmox VE tasks without waiting for them. Entries are
+/// separated by ';' and given either as "node/UPID" or as a bare UPID whose node is read from the
+/// UPID itself.
 /// </summary>
 internal class ProxmoxTaskStatusGetCommand : ProxmoxCommandBase
 {

@@ -18,7 +18,6 @@ internal class ProxmoxUpdatesAvailableGetCommand : ProxmoxCommandBase
 	public override void HandleRequest(CytaTro.Server.DraroTec.DraroTecRequest request, CytaTro.Server.DraroTec.ResponseBuilder responseBuilder)
 	{
 		this.PrepareRequest(request, responseBuilder);
-		this.ValidateArguments(request.Parameters);
 
 		responseBuilder.AddColumn("Node", "Node", typeof(string), false, false, false);
 		responseBuilder.AddColumn("Package", "Package", typeof(string), false, false, false);
