@@ -1,9 +1,10 @@
 /*
- * Stand-in for the Windows system DLLs GDI32.dll, USER32.dll and KERNEL32.dll, which Linux lacks.
- * It is not Windows: it exports only the functions that 003_WindowsWin32/src/PInvoke.g.cs declares,
- * draws nothing, and answers from its arguments and from what earlier calls registered.
- * The test build compiles this one file once and links it under each DLL name, so all three share
- * one state (an icon is made from a bitmap that GDI32 created).
+ * Stand-in for the Windows system DLLs GDI32.dll and USER32.dll, which Linux lacks.
+ * It is not Windows: it exports only the bitmap, icon, DC and clipboard listener functions that
+ * 003_WindowsWin32/src/PInvoke.g.cs declares, draws nothing, and answers from its arguments and
+ * from what earlier calls registered.
+ * The test build compiles this one file once and links it under each DLL name, so both share one
+ * state (an icon is made from a bitmap that GDI32 created).
  */
 #include <stdint.h>
 #include <stddef.h>
@@ -22,7 +23,6 @@ enum { FREE, BITMAP, ICON };
 static int objects[SLOTS];                 /* handle n is (void *)(uintptr_t)(n * 16 + 0x1000) */
 static struct { void *hdc; POINT origin; int mode; } dcs[SLOTS];
 static void *listeners[SLOTS];
-static uint32_t sequence;
 
 static void *create(int kind)
 {
@@ -111,11 +111,6 @@ BOOL DestroyIcon(void *icon)
     return 1;
 }
 
-BOOL CloseHandle(void *handle)
-{
-    return handle != NULL && handle != (void *)(intptr_t)-1;
-}
-
 BOOL AddClipboardFormatListener(void *hwnd)
 {
     if (!hwnd) return 0;
@@ -128,9 +123,4 @@ BOOL RemoveClipboardFormatListener(void *hwnd)
 {
     for (int n = 0; hwnd && n < SLOTS; n++) if (listeners[n] == hwnd) { listeners[n] = NULL; return 1; }
     return 0;
-}
-
-uint32_t GetClipboardSequenceNumber(void)
-{
-    return ++sequence;
 }
