@@ -10,7 +10,7 @@ while (Console.ReadLine() is { } line)
     number++;
     if (string.IsNullOrWhiteSpace(line)) continue;
     var words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
-    if (!Enum.TryParse<TerminalProgramStatusState>(words[0], true, out var state))
+    if (!Enum.TryParse<TerminalProgramStatusState>(words[0], true, out var state) || !Enum.IsDefined(state))
     {
         Console.WriteLine($"line {number}: unknown state '{words[0]}', skipped");
         continue;

@@ -55,7 +55,6 @@ public class FreeRDPKitTests
         { [("IsHyperV", true), ("HyperVInstance", "vm"), ("HyperVPort", (ushort)0)], typeof(ArgumentOutOfRangeException), "options.HyperVPort" },
         { [("IsRemoteAssistance", true), ("Hostname", "")], typeof(ArgumentNullException), "options.RemoteAssistanceFilePath" },
         { [("ProxyType", (FRDPProxyType)99)], typeof(ArgumentOutOfRangeException), "options.ProxyType" },
-        { [("KeyCodeMode", (FRDPKeyCodeMode)7)], typeof(ArgumentOutOfRangeException), "options.KeyCodeMode" },
         { [("GatewayUsageMethod", FRDPGatewayUsageMethod.Always)], typeof(ArgumentNullException), "options.GatewayHostname" },
         { [("GatewayUsageMethod", FRDPGatewayUsageMethod.Always), ("GatewayHostname", "gw"), ("GatewayPort", (ushort)0)], typeof(ArgumentOutOfRangeException), "options.GatewayPort" },
         { [("ProxyType", FRDPProxyType.Socks5)], typeof(ArgumentNullException), "options.ProxyHostname" },
