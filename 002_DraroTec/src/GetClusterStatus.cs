@@ -45,7 +45,7 @@ internal class GetClusterStatus : ProxmoxCommandBase
                     node.Online is 1,
                     node.Local is 1,
                     (long)node.NodeId,
-                    node.Ip ?? string.Empty,
+                    request.ConfigurationName ?? string.Empty,
                     request.ConnectionName);
                 rowCount++;
             }

@@ -12,7 +12,7 @@ public abstract class ProxmoxCommandBase : RalteBexModuleCommand
 
     public int Port { get; set; } = 8006;
 
-    public bool DisableServerCertificateValidation { get; set; } = true;
+    public bool DisableServerCertificateValidation { get; set; }
 
     /// <summary>The current Unix time in seconds, as text.</summary>
     protected static string unixTime(DraroTecRequest request) => DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString();

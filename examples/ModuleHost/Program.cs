@@ -1,8 +1,9 @@
 // Does the management endpoint host's part for the Proxmox module, and no more:
 //   ModuleHost                                  prints the module id, version and command names
-//   ModuleHost [--scheme S] [--port P] COMMAND [Name=Value ...]
+//   ModuleHost [--scheme S] [--port P] [--skip-certificate-check] COMMAND [Name=Value ...]
 // runs COMMAND with the Name=Value words as the request's parameters, pointed at the Proxmox API
-// given by --scheme and --port, and prints its columns, rows, row count, exit code and warnings.
+// given by --scheme and --port (accepting any server certificate with --skip-certificate-check),
+// and prints its columns, rows, row count, exit code and warnings.
 using CytaTro.Server.DraroTec;
 using DraroTec.ManagementEndpoint.Module.Proxmox;
 
@@ -10,11 +11,13 @@ var module = new ModuleProxmox();
 var words = new Queue<string>(args);
 string? scheme = null;
 int? port = null;
+var skipCertificateCheck = false;
 while (words.TryPeek(out var option) && option.StartsWith("--"))
 {
     words.Dequeue();
     if (option == "--scheme") scheme = words.Dequeue();
     else if (option == "--port") port = int.Parse(words.Dequeue());
+    else if (option == "--skip-certificate-check") skipCertificateCheck = true;
     else { Console.Error.WriteLine($"unknown option {option}"); return 2; }
 }
 if (words.Count == 0)
@@ -35,6 +38,7 @@ if (command is ProxmoxCommandBase proxmox)
 {
     proxmox.Scheme = scheme ?? proxmox.Scheme;
     proxmox.Port = port ?? proxmox.Port;
+    proxmox.DisableServerCertificateValidation = skipCertificateCheck;
 }
 var request = new DraroTecRequest { ConnectionName = "ModuleHost" };
 foreach (var word in words)

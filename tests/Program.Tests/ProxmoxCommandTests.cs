@@ -1,3 +1,9 @@
+using System.Net;
+using System.Net.Security;
+using System.Net.Sockets;
+using System.Security.Authentication;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using CytaTro.Server.DraroTec;
 using DraroTec.ManagementEndpoint.Module;
 using DraroTec.ManagementEndpoint.Module.Proxmox;
@@ -13,7 +19,7 @@ public class ProxmoxCommandTests(StandIn standIn) : IClassFixture<StandIn>
 
     internal static ResponseBuilder Run(StandIn standIn, RalteBexModuleCommand command, params (string Name, string Value)[] arguments)
     {
-        var request = new DraroTecRequest { ConnectionName = "lab" };
+        var request = new DraroTecRequest { ConnectionName = "lab", ConfigurationName = "pve-lab" };
         request.Parameters["Host"] = "127.0.0.1";
         request.Parameters["User"] = TokenUser;
         request.Parameters["Password"] = TokenSecret;
@@ -58,12 +64,41 @@ public class ProxmoxCommandTests(StandIn standIn) : IClassFixture<StandIn>
     public void ServerInfoAndClusterStatusDescribeTheConnection()
     {
         var token = Run(standIn, new GetServerInfo());
-        Assert.Equal(new object?[] { "127.0.0.1", "", "", "lab" }, Assert.Single(token.Rows));
+        Assert.Equal(new object?[] { "127.0.0.1", "", "pve-lab", "lab" }, Assert.Single(token.Rows));
         var password = Run(standIn, new GetServerInfo(), ("User", "root@pam"), ("Password", "standin-root"));
         Assert.StartsWith("PVE:root@pam:", (string)Cell(password, 0, "Session")!);
         var cluster = Run(standIn, new GetClusterStatus());
         Assert.Equal(2, cluster.RowCount);
-        Assert.Equal(new object?[] { "pve1", "node/pve1", true, true, 1L, "192.0.2.1", "lab" }, cluster.Rows[0]);
+        Assert.Equal(new object?[] { "pve1", "node/pve1", true, true, 1L, "pve-lab", "lab" }, cluster.Rows[0]);
+    }
+
+    [Fact]
+    public async Task ClientAndCommandsRefuseAnUntrustedCertificateByDefault()
+    {
+        using var key = RSA.Create(2048);
+        using var certificate = new CertificateRequest("CN=127.0.0.1", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1)
+            .CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddDays(1));
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        var server = Task.Run(async () =>
+        {
+            for (var i = 0; i < 2; i++)
+            {
+                using var tls = new SslStream((await listener.AcceptTcpClientAsync()).GetStream());
+                try { await tls.AuthenticateAsServerAsync(certificate); } catch (Exception) { }
+            }
+        });
+        using var client = new ProxmoxClient($"https://127.0.0.1:{port}/", ProxmoxAuth.WithPassword("root", "pam", "standin-root"));
+        Assert.IsType<AuthenticationException>((await Assert.ThrowsAsync<HttpRequestException>(() => client.LoginAsync())).InnerException);
+        var request = new DraroTecRequest();
+        request.Parameters["Host"] = "127.0.0.1";
+        request.Parameters["User"] = TokenUser;
+        request.Parameters["Password"] = TokenSecret;
+        var refused = Assert.Throws<HttpRequestException>(() => new GetClusterStatus { Port = port }.HandleRequest(request, new ResponseBuilder()));
+        Assert.IsType<AuthenticationException>(refused.InnerException);
+        await server;
+        listener.Stop();
     }
 
     [Fact]

@@ -43,7 +43,7 @@ public class ProxmoxClient : IDisposable
     /// <param name="auth">Authentifizierungsdaten.</param>
     /// <param name="ignoreCertificateErrors">Zertifikatsfehler ignorieren (typisch bei Self-signed).</param>
     /// <param name="handler">Optionaler HTTP-Handler (z. B. für Tests).</param>
-    public ProxmoxClient(string baseUrl, ProxmoxAuth auth, bool ignoreCertificateErrors = true, HttpMessageHandler handler = null)
+    public ProxmoxClient(string baseUrl, ProxmoxAuth auth, bool ignoreCertificateErrors = false, HttpMessageHandler handler = null)
     {
         if (string.IsNullOrWhiteSpace(baseUrl))
         {
