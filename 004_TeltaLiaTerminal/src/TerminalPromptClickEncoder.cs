@@ -39,14 +39,15 @@ internal static class TerminalPromptClickEncoder
     /// <summary>Encodes one SGR 1006 left-button press and matching release.</summary>
     internal static byte[] Encode(int column, uint row)
     {
-        // The prefix is 5 bytes. With two 10-digit numbers, ';' and 'M', the total is at most 27,
-        // within 32.
-        Span<byte> sequence = stackalloc byte[32]; "\x1B[<0;"u8.CopyTo(sequence); int written;
+        // The prefix is 5 bytes. With two 10-digit numbers, ';' and 'M', the press is at most 27,
+        // and the release that repeats it with 'm' brings the total to 54, within 64.
+        Span<byte> sequence = stackalloc byte[64]; "\x1B[<0;"u8.CopyTo(sequence); int written;
         // SGR columns are 1-based, and the row is written as given.
         Utf8Formatter.TryFormat((uint)(column + 1), sequence[5..], out written);
         var offset = 5 + written; sequence[offset++] = 59;
         Utf8Formatter.TryFormat(row, sequence[offset..], out written); offset += written;
         sequence[offset++] = 77;
+        sequence[..offset].CopyTo(sequence[offset..]); offset *= 2; sequence[offset - 1] = 109;
         return sequence[..offset].ToArray();
     }
 }
