@@ -17,12 +17,18 @@ public class ProxmoxCommandTests(StandIn standIn) : IClassFixture<StandIn>
     internal const string TokenUser = "root@pam!ci", TokenSecret = "3f1c2b7e-ci-secret";
     const string FailedTask = "UPID:pve2:00002B3C:00BADBAD:6760A1C0:vzdump:200:root@pam:";
 
-    internal static ResponseBuilder Run(StandIn standIn, RalteBexModuleCommand command, params (string Name, string Value)[] arguments)
+    static DraroTecRequest TokenRequest()
     {
         var request = new DraroTecRequest { ConnectionName = "lab", ConfigurationName = "pve-lab" };
         request.Parameters["Host"] = "127.0.0.1";
         request.Parameters["User"] = TokenUser;
         request.Parameters["Password"] = TokenSecret;
+        return request;
+    }
+
+    internal static ResponseBuilder Run(StandIn standIn, RalteBexModuleCommand command, params (string Name, string Value)[] arguments)
+    {
+        var request = TokenRequest();
         foreach (var (name, value) in arguments) request.Parameters[name] = value;
         var proxmox = (ProxmoxCommandBase)command;
         proxmox.Scheme = "http";
@@ -91,11 +97,7 @@ public class ProxmoxCommandTests(StandIn standIn) : IClassFixture<StandIn>
         });
         using var client = new ProxmoxClient($"https://127.0.0.1:{port}/", ProxmoxAuth.WithPassword("root", "pam", "standin-root"));
         Assert.IsType<AuthenticationException>((await Assert.ThrowsAsync<HttpRequestException>(() => client.LoginAsync())).InnerException);
-        var request = new DraroTecRequest();
-        request.Parameters["Host"] = "127.0.0.1";
-        request.Parameters["User"] = TokenUser;
-        request.Parameters["Password"] = TokenSecret;
-        var refused = Assert.Throws<HttpRequestException>(() => new GetClusterStatus { Port = port }.HandleRequest(request, new ResponseBuilder()));
+        var refused = Assert.Throws<HttpRequestException>(() => new GetClusterStatus { Port = port }.HandleRequest(TokenRequest(), new ResponseBuilder()));
         Assert.IsType<AuthenticationException>(refused.InnerException);
         await server;
         listener.Stop();
