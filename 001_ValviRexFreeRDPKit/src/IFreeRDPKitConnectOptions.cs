@@ -1,13 +1,8 @@
 using System;
-using System.Collections.Concurrent;
-using System.Collections.Frozen;
-using System.Collections.Immutable;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using System.Text.Json;
 using System.Text.Json.Serialization;
-using ValviRex.FreeRDPKit;
-using JsonSerializationException = System.Text.Json.JsonException;
 
 namespace ValviRex.FreeRDPKit;
 
