@@ -44,7 +44,7 @@ internal class GetClusterStatus : ProxmoxCommandBase
                     node.Id ?? string.Empty,
                     node.Online is 1,
                     node.Local is 1,
-                    (long)node.NodeId,
+                    node.NodeId,
                     request.ConfigurationName ?? string.Empty,
                     request.ConnectionName);
                 rowCount++;
