@@ -216,33 +216,33 @@ pumrk.isilq(11058);
                 if (string.IsNullOrWhiteSpace(part)) continue;
                 int eq = part.IndexOf('=');
 
-                string kk, vv;
+                string optionKey, optionValue;
                 if (eq < 0)
                 {
-                    kk = part.Trim();
-                    vv = string.Empty;
+                    optionKey = part.Trim();
+                    optionValue = string.Empty;
                 }
                 else
                 {
-                    kk = part[..eq].Trim();
-                    vv = part[(eq + 1)..].Trim();
+                    optionKey = part[..eq].Trim();
+                    optionValue = part[(eq + 1)..].Trim();
                 }
 
                 // Bridge and MAC keep the last value seen. The two address keys accumulate, joined
                 // by a separator. Any other key whose value looks like a hardware address fills
                 // the MAC only while none is set; a later explicit MAC key overwrites it.
-                if (kk.Equals(pumrk.isilq(9277), StringComparison.OrdinalIgnoreCase))
-                    e.Bridge = vv;
-                else if (kk.Equals(pumrk.isilq(9328), StringComparison.OrdinalIgnoreCase)
-                      || kk.Equals(pumrk.isilq(9337), StringComparison.OrdinalIgnoreCase))
+                if (optionKey.Equals(pumrk.isilq(9277), StringComparison.OrdinalIgnoreCase))
+                    e.Bridge = optionValue;
+                else if (optionKey.Equals(pumrk.isilq(9328), StringComparison.OrdinalIgnoreCase)
+                      || optionKey.Equals(pumrk.isilq(9337), StringComparison.OrdinalIgnoreCase))
                 {
-                    if (string.IsNullOrWhiteSpace(e.Addresses)) e.Addresses = vv;
-                    else e.Addresses = e.Addresses + pumrk.isilq(9341) + vv;
+                    if (string.IsNullOrWhiteSpace(e.Addresses)) e.Addresses = optionValue;
+                    else e.Addresses = e.Addresses + pumrk.isilq(9341) + optionValue;
                 }
-                else if (kk.Equals(pumrk.isilq(9343), StringComparison.OrdinalIgnoreCase))
-                    e.MacAddress = vv;
-                else if (string.IsNullOrWhiteSpace(e.MacAddress) && !string.IsNullOrWhiteSpace(vv) && IsMacAddress(vv))
-                    e.MacAddress = vv;
+                else if (optionKey.Equals(pumrk.isilq(9343), StringComparison.OrdinalIgnoreCase))
+                    e.MacAddress = optionValue;
+                else if (string.IsNullOrWhiteSpace(e.MacAddress) && !string.IsNullOrWhiteSpace(optionValue) && IsMacAddress(optionValue))
+                    e.MacAddress = optionValue;
             }
             result.Add(e);
         }
