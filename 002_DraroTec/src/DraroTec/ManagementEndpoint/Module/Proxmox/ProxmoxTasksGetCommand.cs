@@ -117,7 +117,7 @@ internal class ProxmoxTasksGetCommand : ProxmoxCommandBase
 						status    = client.WaitForTaskAsync(node, upid, timeout, pollInterval, default).GetAwaiter().GetResult();
 						// A missing or empty exit status counts as success, as does "OK" in any
 						// case. Anything else, e.g. an error text, counts as failure.
-						succeeded = string.IsNullOrEmpty(status != null ? status.ExitStatus : null) || string.Equals(status.ExitStatus, "OK", StringComparison.OrdinalIgnoreCase);
+						succeeded = string.IsNullOrEmpty(status?.ExitStatus) || string.Equals(status.ExitStatus, "OK", StringComparison.OrdinalIgnoreCase);
 					}
 					catch (ProxmoxApiException exception)
 					{
@@ -142,14 +142,14 @@ internal class ProxmoxTasksGetCommand : ProxmoxCommandBase
 					responseBuilder.AddRows(
 						node,
 						upid,
-						(status != null ? status.Status : null) ?? string.Empty,
-						(status != null ? status.ExitStatus : null) ?? string.Empty,
+						status?.Status ?? string.Empty,
+						status?.ExitStatus ?? string.Empty,
 						succeeded,
-						status != null ? status.StartTime : 0L,
-						status != null ? status.Pid : 0L,
-						(status != null ? status.Type : null) ?? string.Empty,
-						(status != null ? status.Id : null) ?? string.Empty,
-						(status != null ? status.User : null) ?? string.Empty,
+						status?.StartTime ?? 0L,
+						status?.Pid ?? 0L,
+						status?.Type ?? string.Empty,
+						status?.Id ?? string.Empty,
+						status?.User ?? string.Empty,
 						error,
 						ProxmoxArgsCommon.ProxmoxHostIpOrNameOrNameWithDomainFromRequest(request));
 					rowCount++;
