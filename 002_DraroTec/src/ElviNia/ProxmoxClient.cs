@@ -57,16 +57,16 @@ public class ProxmoxClient : IDisposable
         baseUri = new Uri(baseUrl, UriKind.Absolute);
         if (handler == null)
         {
-            HttpClientHandler obj = new HttpClientHandler();
+            HttpClientHandler clientHandler = new HttpClientHandler();
             if (ignoreCertificateErrors)
             {
-                obj.ServerCertificateCustomValidationCallback = (HttpRequestMessage request, System.Security.Cryptography.X509Certificates.X509Certificate2 certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, System.Net.Security.SslPolicyErrors errors)
+                clientHandler.ServerCertificateCustomValidationCallback = (HttpRequestMessage request, System.Security.Cryptography.X509Certificates.X509Certificate2 certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, System.Net.Security.SslPolicyErrors errors)
                     =>
                 {
                     return true;
                 };
             }
-            handler = obj;
+            handler = clientHandler;
         }
         http = new HttpClient(handler, disposeHandler: true);
         ownsHttpClient = true;
@@ -335,10 +335,9 @@ public class ProxmoxClient : IDisposable
     }
     public Task SetDescriptionAsync(string node, string type, string vmid, string description, CancellationToken ct = default(CancellationToken))
     {
-        Dictionary<string, string> obj = new Dictionary<string, string>();
-        obj["description"] = description ?? string.Empty;
-        Dictionary<string, string> dictionary = obj;
-        return PutAsync<object>(BuildVmPath(node, type, vmid, "config"), dictionary, ct);
+        Dictionary<string, string> form = new Dictionary<string, string>();
+        form["description"] = description ?? string.Empty;
+        return PutAsync<object>(BuildVmPath(node, type, vmid, "config"), form, ct);
     }
     /// <summary>
     /// Liefert das PVE-Ticket für eine Browser-noVNC-Sitzung im Ticket-Modus, sonst <c>null</c>.
@@ -372,10 +371,9 @@ public class ProxmoxClient : IDisposable
     /// <summary>Erzeugt ein VNC-Ticket via POST /nodes/{node}/{type}/{vmid}/vncproxy.</summary>
     public Task<ProxmoxVncTicket> CreateVncProxyAsync(string node, string type, string vmid, bool generateWebSocket = true, CancellationToken ct = default(CancellationToken))
     {
-        Dictionary<string, string> obj = new Dictionary<string, string>();
-        obj["websocket"] = (generateWebSocket ? "1" : "0");
-        Dictionary<string, string> dictionary = obj;
-        return PostAsync<ProxmoxVncTicket>(BuildVmPath(node, type, vmid, "vncproxy"), dictionary, ct);
+        Dictionary<string, string> form = new Dictionary<string, string>();
+        form["websocket"] = (generateWebSocket ? "1" : "0");
+        return PostAsync<ProxmoxVncTicket>(BuildVmPath(node, type, vmid, "vncproxy"), form, ct);
     }
     /// <summary>
     /// Pollt den Task-Status bis er beendet ist oder <paramref name="timeout"/> verstrichen ist.
@@ -455,21 +453,21 @@ public class ProxmoxClient : IDisposable
     {
         return new Uri(baseUri, "api2/json/" + relativePath.TrimStart('/'));
     }
-    private void ApplyAuth(HttpRequestMessage m, bool includeCsrf)
+    private void ApplyAuth(HttpRequestMessage request, bool includeCsrf)
     {
         if (auth.Mode == ProxmoxAuthMode.ApiToken)
         {
-            m.Headers.TryAddWithoutValidation("Authorization", auth.ApiTokenHeader);
+            request.Headers.TryAddWithoutValidation("Authorization", auth.ApiTokenHeader);
             return;
         }
         if (string.IsNullOrWhiteSpace(ticket))
         {
             throw new InvalidOperationException("Nicht angemeldet: zuerst LoginAsync aufrufen.");
         }
-        m.Headers.TryAddWithoutValidation("Cookie", "PVEAuthCookie=" + ticket);
+        request.Headers.TryAddWithoutValidation("Cookie", "PVEAuthCookie=" + ticket);
         if (includeCsrf && !string.IsNullOrWhiteSpace(csrfToken))
         {
-            m.Headers.TryAddWithoutValidation("CSRFPreventionToken", csrfToken);
+            request.Headers.TryAddWithoutValidation("CSRFPreventionToken", csrfToken);
         }
     }
     private static void EnsureSuccess(HttpResponseMessage response, string body, string requestPath)
@@ -481,8 +479,7 @@ public class ProxmoxClient : IDisposable
         string text = $"HTTP {(int)response.StatusCode} {response.ReasonPhrase} bei {requestPath}";
         if (!string.IsNullOrWhiteSpace(body))
         {
-            string body2 = ((body.Length > 512) ? body.Substring(0, 512) + "…" : body);
-            text = string.Concat(text, ": ", body2);
+            text = string.Concat(text, ": ", (body.Length > 512) ? body.Substring(0, 512) + "…" : body);
         }
         throw new ProxmoxApiException(response.StatusCode, body, text);
     }
