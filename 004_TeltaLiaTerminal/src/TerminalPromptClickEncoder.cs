@@ -44,10 +44,10 @@ internal static class TerminalPromptClickEncoder
         Span<byte> sequence = stackalloc byte[64]; "\x1B[<0;"u8.CopyTo(sequence); int written;
         // SGR columns are 1-based, and the row is written as given.
         Utf8Formatter.TryFormat((uint)(column + 1), sequence[5..], out written);
-        var offset = 5 + written; sequence[offset++] = 59;
+        var offset = 5 + written; sequence[offset++] = (byte)';';
         Utf8Formatter.TryFormat(row, sequence[offset..], out written); offset += written;
-        sequence[offset++] = 77;
-        sequence[..offset].CopyTo(sequence[offset..]); offset *= 2; sequence[offset - 1] = 109;
+        sequence[offset++] = (byte)'M';
+        sequence[..offset].CopyTo(sequence[offset..]); offset *= 2; sequence[offset - 1] = (byte)'m';
         return sequence[..offset].ToArray();
     }
 }
